@@ -35,6 +35,9 @@ namespace PhotoLite
                 }
 
                 App objApp = new App();
+                // A later start hands its command line to the running window and ends here.
+                if (!SingleInstance.CreateSingleInstance("PhotoLite", objApp.SingleInstanceCallback))
+                    return;
                 objApp.InitializeComponent();
                 objApp.Run();
             }

@@ -155,6 +155,10 @@ namespace PhotoLite
 
         private void Window1_StateChanged(object sender, EventArgs e)
         {
+            // Remembered so that Activate restores a minimized window to the state it had before.
+            if (WindowState != WindowState.Minimized)
+                PreviousWindowState = WindowState;
+
             // The caption button shows the restore image while maximized and the maximize image
             // otherwise.
             if (WindowState == WindowState.Maximized)

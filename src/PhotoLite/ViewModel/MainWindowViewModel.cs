@@ -315,7 +315,7 @@ namespace PhotoLite.ViewModel
                 if (this.rotateImageLeftCommand == null)
                 {
                     this.rotateImageLeftCommand = new RelayCommand(
-                        param => this.RotateImage(90),
+                        param => this.RotateImage(-90),
                         param => this.CanSaveTargetImage()
                     );
                 }
@@ -332,7 +332,7 @@ namespace PhotoLite.ViewModel
                 if (this.rotateImageRightCommand == null)
                 {
                     this.rotateImageRightCommand = new RelayCommand(
-                        param => this.RotateImage(-90),
+                        param => this.RotateImage(90),
                         param => this.CanSaveTargetImage()
                     );
                 }
