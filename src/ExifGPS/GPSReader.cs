@@ -19,30 +19,27 @@ namespace ExifGPS
 
         public GPSReader(System.Windows.Media.Imaging.BitmapSource source)
         {
-            // Re-encodes the WPF image as BMP in memory so GDI+ can open it as a System.Drawing
-            // bitmap.
-            using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
-            {
-                System.Windows.Media.Imaging.BitmapEncoder encoder = new System.Windows.Media.Imaging.BmpBitmapEncoder();
-                encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(source));
-                encoder.Save(ms);
+            // Re-encodes the WPF image as JPEG in memory so GDI+ can open it as a System.Drawing
+            // bitmap. The JPEG encoder keeps the image's JPEG metadata with its GPS tags. The stream
+            // stays open, because GDI+ reads it for the whole life of the bitmap.
+            System.IO.MemoryStream ms = new System.IO.MemoryStream();
+            System.Windows.Media.Imaging.BitmapEncoder encoder = new System.Windows.Media.Imaging.JpegBitmapEncoder();
+            encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(source));
+            encoder.Save(ms);
 
-                System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
-                gpsBitmap = bmp;
-            }
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
+            gpsBitmap = bmp;
         }
 
         public GPSReader(System.Windows.Media.Imaging.BitmapFrame frame)
         {
-            using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
-            {
-                System.Windows.Media.Imaging.BitmapEncoder encoder = new System.Windows.Media.Imaging.BmpBitmapEncoder();
-                encoder.Frames.Add(frame);
-                encoder.Save(ms);
+            System.IO.MemoryStream ms = new System.IO.MemoryStream();
+            System.Windows.Media.Imaging.BitmapEncoder encoder = new System.Windows.Media.Imaging.JpegBitmapEncoder();
+            encoder.Frames.Add(frame);
+            encoder.Save(ms);
 
-                System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
-                gpsBitmap = bmp;
-            }
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
+            gpsBitmap = bmp;
         }
 
         private string GPSVersionID
