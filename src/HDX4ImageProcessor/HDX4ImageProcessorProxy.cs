@@ -220,7 +220,9 @@ namespace HDX4ImageProcessor
                 catch (Exception ex) { exException = ex; }
 
                 // EXIF read errors are ignored. When no EXIF comes back, an empty EXIF object from
-                // the loader is used, so SaveTargetImage has one to write the size tags into.
+                // the loader is used, so SaveTargetImage has one to write the size tags into. The
+                // previous image's EXIF is dropped first, so it is never written into this one.
+                exifData = null;
                 try
                 {
                     HDX4ImageProcessorProxy.sourceImage.GetEXIF(out exifData);
@@ -231,14 +233,14 @@ namespace HDX4ImageProcessor
                     exifData = HDX4ImageProcessorProxy.loader.GetEXIFInfoObject();
 
                 // completedEventArgs for update target
-                ImageCompletedEventArgs completedEventArgs1 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage), exException, cancellationPending, asyncOperation.UserSuppliedState);
+                ImageCompletedEventArgs completedEventArgs1 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage, ref exException), exException, cancellationPending, asyncOperation.UserSuppliedState);
                 // After loading, the target view shows the unprocessed picture. Post must come
                 // before PostOperationCompleted, because the AsyncOperation cannot be posted to
                 // after it completes.
                 asyncOperation.Post(this.AsyncOpProcessImageCompletedHandler, completedEventArgs1);
 
                 // completedEventArgs for update source
-                ImageCompletedEventArgs completedEventArgs2 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage), exException, cancellationPending, asyncOperation.UserSuppliedState);
+                ImageCompletedEventArgs completedEventArgs2 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage, ref exException), exException, cancellationPending, asyncOperation.UserSuppliedState);
                 asyncOperation.PostOperationCompleted(this.AsyncOpLoadImageCompletedHandler, completedEventArgs2);
 
                 return true;
@@ -307,6 +309,14 @@ namespace HDX4ImageProcessor
                             break;
                     }
 
+                    // Before the first processing there is no target yet; the target view shows the
+                    // loaded source then, so the target starts as a copy of it.
+                    if (HDX4ImageProcessorProxy.targetImage == null)
+                    {
+                        HDX4ImageProcessorProxy.targetImage = HDX4ImageProcessorProxy.loader.GetImage2(HDX4ImageProcessorProxy.imageProcessor);
+                        HDX4ImageProcessorProxy.targetImage.Assign(HDX4ImageProcessorProxy.sourceImage);
+                    }
+
                     HDX4ImageProcessorProxy.imageRotator.Process(HDX4ImageProcessorProxy.sourceImage, imageView);
                     HDX4ImageProcessorProxy.sourceImage.Assign(imageView);
 
@@ -327,13 +337,13 @@ namespace HDX4ImageProcessor
                     exifData = HDX4ImageProcessorProxy.loader.GetEXIFInfoObject();
 
                 // completedEventArgs for update source
-                ImageCompletedEventArgs completedEventArgs1 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage), exException, cancellationPending, asyncOperation.UserSuppliedState);
+                ImageCompletedEventArgs completedEventArgs1 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.sourceImage, ref exException), exException, cancellationPending, asyncOperation.UserSuppliedState);
                 // The source refreshes through the load handler and the target through the process
                 // handler. The completing post has to stay last.
                 asyncOperation.Post(this.AsyncOpLoadImageCompletedHandler, completedEventArgs1);
 
                 // completedEventArgs for update target
-                ImageCompletedEventArgs completedEventArgs2 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.targetImage), exException, cancellationPending, asyncOperation.UserSuppliedState);
+                ImageCompletedEventArgs completedEventArgs2 = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.targetImage, ref exException), exException, cancellationPending, asyncOperation.UserSuppliedState);
                 asyncOperation.PostOperationCompleted(this.AsyncOpProcessImageCompletedHandler, completedEventArgs2);
 
                 // backup `rotationAngle` for a process chain
@@ -556,7 +566,7 @@ namespace HDX4ImageProcessor
                 catch (Exception ex) { exException = ex; }
 
                 // completedEventArgs
-                ImageCompletedEventArgs completedEventArgs = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.targetImage), exException, cancellationPending, asyncOperation.UserSuppliedState);
+                ImageCompletedEventArgs completedEventArgs = new ImageCompletedEventArgs(this.GetBitmapsource(HDX4ImageProcessorProxy.targetImage, ref exException), exException, cancellationPending, asyncOperation.UserSuppliedState);
                 asyncOperation.PostOperationCompleted(this.AsyncOpProcessImageCompletedHandler, completedEventArgs);
 
                 return true;
@@ -636,9 +646,9 @@ namespace HDX4ImageProcessor
 
         /// <summary>
         /// Copies the native image row by row into a managed array and wraps it in a BitmapSource.
-        /// Any exception returns an empty BitmapImage instead of propagating.
+        /// Any exception is handed to the caller in error, and an empty BitmapImage is returned.
         /// </summary>
-        public BitmapSource GetBitmapsource(IPPImage ippImage)
+        public BitmapSource GetBitmapsource(IPPImage ippImage, ref Exception error)
         {
             try
             {
@@ -683,10 +693,11 @@ namespace HDX4ImageProcessor
                 clrDataLine.Free();
 
                 byte[] myPixels = memStream.ToArray();
-                var pixelFormat = System.Windows.Media.PixelFormats.Bgr32;
+                // The pixel format matches the rows read above: Bgr24 for 24 bits, Bgr32 otherwise.
+                var pixelFormat = (bytesPerPixel == 24) ? System.Windows.Media.PixelFormats.Bgr24 : System.Windows.Media.PixelFormats.Bgr32;
                 // BitmapSource.Create needs myPixels to hold at least stride * height bytes. For
-                // example, width 1000 gives a stride of (32000 + 7) / 8 = 4000 bytes, so height
-                // 500 needs 2,000,000 bytes.
+                // example, Bgr32 at width 1000 gives a stride of (32000 + 7) / 8 = 4000 bytes, so
+                // height 500 needs 2,000,000 bytes.
                 int stride = (width * pixelFormat.BitsPerPixel + 7) / 8;
 
                 BitmapSource retBitmapSource = BitmapSource.Create(width, height, 96, 96, pixelFormat, null, myPixels, stride);
@@ -695,8 +706,9 @@ namespace HDX4ImageProcessor
 
                 return retBitmapSource;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                error = ex;
                 BitmapSource retBitmapSource = new BitmapImage();
                 return retBitmapSource;
             }
