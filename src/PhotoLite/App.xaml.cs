@@ -103,9 +103,9 @@ namespace PhotoLite
 
                 Application.Current.MainWindow.Show();
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                throw ex;
+                throw;
             }
 
             

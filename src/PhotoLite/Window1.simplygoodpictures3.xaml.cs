@@ -170,12 +170,13 @@ namespace PhotoLite
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The update checks run only when registration succeeds. An unregistered start closes
-            // the window instead.
+            // the window instead and does nothing more.
             bool lbRegistered = this.appAssembly.CheckRegistration();
 
             if (!lbRegistered)
             {
                 this.Close();
+                return;
             }
             else
             {

@@ -126,6 +126,23 @@ namespace PhotoLite.ViewModel
             _isOptimizationColorBalanceDisabled = _imageProcessorModel.IsOptimizationColorBalanceEnabled;
             OnPropertyChanged(IsOptimizationColorBalanceEnabledPropertyName);
             OnPropertyChanged("IsOptimizationColorBalanceDisabled");
+
+            // Subscribed once for all loads; LoadImage clears loaded, so the work below is done
+            // once for each load.
+            imageProcessorProxy.SourceImageChanged += ()=> {
+                if (!loaded)
+                {
+                    currentPhotoFileListItem.SetFromFilename(_imageProcessorModel.SourceImageFilename, this.imageProcessorProxy);
+
+                    OnPropertyChanged("SourceImage");
+
+                    // Every newly loaded picture is processed straight away with the current
+                    // correction settings, without the user pressing a button.
+                    ProcessImageCommand.Execute(_imageProcessorModel);
+
+                    loaded = true;
+                }
+            };
         }
 
 		/// <summary>
@@ -246,16 +263,16 @@ namespace PhotoLite.ViewModel
             {
                 if (processImageCommand == null)
                 {
+                    // Subscribed once, with the command. Processing completes through this event,
+                    // which refreshes the bound target image and hides the wait control.
+                    imageProcessorProxy.TargetImageChanged += ()=> {
+                        OnPropertyChanged("TargetImage");
+                        WaitControlVisibility = Visibility.Collapsed;
+                    };
+
                     processImageCommand = new RelayCommand(
                         param =>
                         {
-                            imageProcessorProxy.TargetImageChanged += ()=> {
-                                OnPropertyChanged("TargetImage");
-                                // Processing completes through this event, which refreshes the
-                                // bound target image and hides the wait control.
-                                WaitControlVisibility = Visibility.Collapsed;
-                            };
-
                             // Shown before processing starts, so it is visible for the whole run.
                             WaitControlVisibility = Visibility.Visible;
                             imageProcessorProxy.ProcessImageAsync(_imageProcessorModel);
@@ -384,7 +401,7 @@ namespace PhotoLite.ViewModel
 		/// </summary>
 		public void LoadImage(string fileName = "")
 		{
-            // Cleared so the SourceImageChanged handler below does its work (info update,
+            // Cleared so the SourceImageChanged handler does its work (info update,
             // notification, automatic processing) only once for this load.
             loaded = false;
 
@@ -426,21 +443,6 @@ namespace PhotoLite.ViewModel
             {
                 _imageProcessorModel.SourceImageFilename = fileName;
             }
-
-            imageProcessorProxy.SourceImageChanged += ()=> {
-                if (!loaded)
-                {
-                    currentPhotoFileListItem.SetFromFilename(_imageProcessorModel.SourceImageFilename, this.imageProcessorProxy);
-
-                    OnPropertyChanged("SourceImage");
-
-                    // Every newly loaded picture is processed straight away with the current
-                    // correction settings, without the user pressing a button.
-                    ProcessImageCommand.Execute(_imageProcessorModel);
-
-                    loaded = true;
-                }
-            };
 
 		    // Remembers the folder of the chosen picture as the next starting folder for the open
 		    // dialog; it is written to disk only when Settings.Default.Save runs.
@@ -533,7 +535,9 @@ namespace PhotoLite.ViewModel
                 }
             }
             catch(Exception exc)
-            {}
+            {
+                Ralbevel.Exceptions.EMExceptionReporter objEMExceptionReporter = new Ralbevel.Exceptions.EMExceptionReporter(exc);
+            }
             finally
             {
                 // Runs on every path, including a cancelled dialog and an exception, so the wait
@@ -761,7 +765,7 @@ namespace PhotoLite.ViewModel
                     _isOptimizationColorBalanceDisabled = false;
 
                     _imageProcessorModel.OptimizationNaturalColorBalanceLevel = OptimizationNaturalColorBalanceLevel;
-                    _imageProcessorModel.IsOptimizationColorBalanceEnabled = true;
+                    _imageProcessorModel.IsOptimizationColorBalanceEnabled = false;
                 }
 
 				OnPropertyChanged(IsOptimizationColorBalanceEnabledPropertyName);
