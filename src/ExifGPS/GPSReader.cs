@@ -27,8 +27,7 @@ namespace ExifGPS
             encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(source));
             encoder.Save(ms);
 
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
-            gpsBitmap = bmp;
+            gpsBitmap = new System.Drawing.Bitmap(ms);
         }
 
         public GPSReader(System.Windows.Media.Imaging.BitmapFrame frame)
@@ -38,8 +37,7 @@ namespace ExifGPS
             encoder.Frames.Add(frame);
             encoder.Save(ms);
 
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
-            gpsBitmap = bmp;
+            gpsBitmap = new System.Drawing.Bitmap(ms);
         }
 
         private string GPSVersionID
@@ -56,8 +54,6 @@ namespace ExifGPS
                     return "-1"; //not found version  
 
                 System.Drawing.Imaging.PropertyItem pt = gpsBitmap.PropertyItems[found];
-
-                pt = gpsBitmap.PropertyItems[found]; //Calculating Version  
                 string result = "";
                 for (int i = 0; i < pt.Len; i++)
                     result += pt.Value[i].ToString() + ".";
@@ -103,7 +99,6 @@ namespace ExifGPS
         /// <returns></returns>  
         public string sGPSLatitude()
         {
-            string result = "";
             const int Lat = 2;
             int[] data = gpsBitmap.PropertyIdList; //get all ids'  
 
@@ -138,8 +133,7 @@ namespace ExifGPS
 
             // Formatted with the current culture, which is also the culture deg2dms uses to parse
             // it back.
-            result = GPSLatitude.ToString();
-            return result;
+            return GPSLatitude.ToString();
         }
 
         /// <summary>  
@@ -177,7 +171,6 @@ namespace ExifGPS
             if (GPSLat5 != 0 || GPSLat4 != 0)
                 GPSLatitude += ((GPSLat4 / GPSLat5) / 3600);
 
-            GPSLatitude.ToString();
             return GPSLatitude;
         }
 
@@ -216,8 +209,8 @@ namespace ExifGPS
         /// <returns></returns>  
         public string sGPSLongitudeRef()
         {
-            const int LatT = 3;
-            string s = decode_exifid(gpsBitmap, LatT);
+            const int LongT = 3;
+            string s = decode_exifid(gpsBitmap, LongT);
             if (s != "-1")
                 return s;
 
@@ -229,8 +222,8 @@ namespace ExifGPS
         /// <returns></returns>  
         public int iGPSLongitudeRef()
         {
-            const int LatT = 3;
-            string s = decode_exifid(gpsBitmap, LatT);
+            const int LongT = 3;
+            string s = decode_exifid(gpsBitmap, LongT);
             if (s != "-1")
             {
                 // Any value that is present but is not "E" gives -1. The result is 0 only when the
@@ -249,7 +242,6 @@ namespace ExifGPS
         {
             const int Long = 4;
             int[] data = gpsBitmap.PropertyIdList; //get all ids'  
-            string result = "";
 
             // Tag 4 uses the same three-RATIONAL, 24-byte layout as latitude.
             int found = Array.IndexOf(data, Long);
@@ -275,8 +267,7 @@ namespace ExifGPS
             if (GPSLong5 != 0 || GPSLong4 != 0)
                 GPSLongitude += ((GPSLong4 / GPSLong5) / 3600);
 
-            result = GPSLongitude.ToString();
-            return result;
+            return GPSLongitude.ToString();
         }
 
         /// <summary>  
@@ -313,7 +304,6 @@ namespace ExifGPS
             if (GPSLong5 != 0 || GPSLong4 != 0)
                 GPSLongitude += ((GPSLong4 / GPSLong5) / 3600);
 
-            GPSLongitude.ToString();
             return GPSLongitude;
         }
 
@@ -375,7 +365,7 @@ namespace ExifGPS
                 }
                 else if (pt.Type == 3)
                 {
-                    return ((int)BitConverter.ToUInt16(pt.Value, 0)).ToString();
+                    return BitConverter.ToUInt16(pt.Value, 0).ToString();
                 }
                 else if (pt.Type == 4)
                 {
@@ -402,7 +392,7 @@ namespace ExifGPS
             double di = Math.Round(deg * 360000);
             double sec = (Math.Floor(di / 100) % 60);
             double min = (Math.Floor(di / 6000) % 60);
-            double deggepf = Math.Floor((di / 360000));
+            double wholeDeg = Math.Floor((di / 360000));
             di %= 100;
             String sMin = min.ToString();
             String sSek = sec.ToString();
@@ -413,7 +403,7 @@ namespace ExifGPS
                 sSek = "0" + sec.ToString();
             if (di < 10)
                 sMsek = "0" + di.ToString();
-            String szGPS = deggepf.ToString() + "° " + sMin + "' " + sSek + "." + sMsek + "\"";
+            String szGPS = wholeDeg.ToString() + "° " + sMin + "' " + sSek + "." + sMsek + "\"";
             
             return szGPS;
         }
