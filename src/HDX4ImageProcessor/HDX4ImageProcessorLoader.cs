@@ -249,8 +249,7 @@ namespace HDX4ImageProcessor
 
             // Created directly rather than through the processor, but only after the component has
             // loaded, so a missing component still throws.
-            HDX4ImageEffectClass oReturn = new HDX4ImageEffectClass();
-            return oReturn;
+            return new HDX4ImageEffectClass();
         }
 
         /// <summary>

@@ -605,10 +605,10 @@ namespace HDX4ImageProcessor
                             int height = 0;
                             int width = 0;
                             HDX4ImageProcessorProxy.targetImage.GetSize(out width, out height);
-                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x41001, (int)width);
-                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x41002, (int)height);
-                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x2A002, (int)width);
-                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x2A003, (int)height);
+                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x41001, width);
+                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x41002, height);
+                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x2A002, width);
+                            HDX4ImageProcessorProxy.exifData.SetTag((EVPLEXIF22Tag)0x2A003, height);
 
                             HDX4ImageProcessorProxy.exifData.RemoveThumbnail();
 
@@ -639,9 +639,9 @@ namespace HDX4ImageProcessor
         }
         public void SaveTargetImageAsync(HDX4ImageProcessorSettings settings)
         {
-            // The format setting is cast through int, so its values must match EVPLImageFileFormat
-            // numbering.
-            this.SaveTargetImageAsync(settings.TargetImageFilename, (EVPLImageFileFormat)(int)settings.TargetImageFileFormat, settings.JPEGQuality);
+            // The format setting is cast to EVPLImageFileFormat, so its values must match that
+            // enum's numbering.
+            this.SaveTargetImageAsync(settings.TargetImageFilename, (EVPLImageFileFormat)settings.TargetImageFileFormat, settings.JPEGQuality);
         }
 
         /// <summary>
@@ -663,17 +663,17 @@ namespace HDX4ImageProcessor
                 // 2 = PPIPF_ABGR8
                 // 3 = PPIPF_UYUY8
                 // 4 = PPIPF_Y8
-                int bytesPerPixel = 0;
-                // This holds bits, not bytes: 24 or 32, and 0 for other formats. For example,
-                // ABGR8 at width 1000 gives 32 / 8 = 4 bytes per pixel, so each row is 4000 bytes.
+                int bitsPerPixel = 0;
+                // 24 or 32, and 0 for other formats. For example, ABGR8 at width 1000 gives
+                // 32 / 8 = 4 bytes per pixel, so each row is 4000 bytes.
                 if (ePFormat == EVPLImagePixelFormat.PPIPF_UBGR8)
-                    bytesPerPixel = 24;
+                    bitsPerPixel = 24;
                 if (ePFormat == EVPLImagePixelFormat.PPIPF_ABGR8)
-                    bytesPerPixel = 32;
+                    bitsPerPixel = 32;
 
                 MemoryStream memStream = new MemoryStream();
                 // One row-sized buffer, reused for every row.
-                byte[] bData = new byte[width * (bytesPerPixel / 8)];
+                byte[] bData = new byte[width * (bitsPerPixel / 8)];
                 int dwLineSize = 0;
                 int dwPDataLine = 0;
                 ippImage.GetDataLineProperties(out dwLineSize, out dwPDataLine);
@@ -686,15 +686,15 @@ namespace HDX4ImageProcessor
                 // do write to stream
                 for (int i = 0; i < height; i++)
                 {
-                    ippImage.GetDataLine(i, pLineData, width * (bytesPerPixel / 8), width * (bytesPerPixel / 8), 0);
-                    memStream.Write(bData, 0, width * (bytesPerPixel / 8));
+                    ippImage.GetDataLine(i, pLineData, width * (bitsPerPixel / 8), width * (bitsPerPixel / 8), 0);
+                    memStream.Write(bData, 0, width * (bitsPerPixel / 8));
                 }
 
                 clrDataLine.Free();
 
                 byte[] myPixels = memStream.ToArray();
                 // The pixel format matches the rows read above: Bgr24 for 24 bits, Bgr32 otherwise.
-                var pixelFormat = (bytesPerPixel == 24) ? System.Windows.Media.PixelFormats.Bgr24 : System.Windows.Media.PixelFormats.Bgr32;
+                var pixelFormat = (bitsPerPixel == 24) ? System.Windows.Media.PixelFormats.Bgr24 : System.Windows.Media.PixelFormats.Bgr32;
                 // BitmapSource.Create needs myPixels to hold at least stride * height bytes. For
                 // example, Bgr32 at width 1000 gives a stride of (32000 + 7) / 8 = 4000 bytes, so
                 // height 500 needs 2,000,000 bytes.
@@ -709,8 +709,7 @@ namespace HDX4ImageProcessor
             catch (Exception ex)
             {
                 error = ex;
-                BitmapSource retBitmapSource = new BitmapImage();
-                return retBitmapSource;
+                return new BitmapImage();
             }
         }
         #endregion
