@@ -43,7 +43,7 @@ namespace PhotoLite
             }
             catch (Exception ex)
             {
-                EMExceptionReporter objEMExceptionReporter = new EMExceptionReporter(ex);
+                new EMExceptionReporter(ex);
             }
         }
 
@@ -60,7 +60,7 @@ namespace PhotoLite
 
         private void OnApplicationException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            EMExceptionReporter objEMExceptionReporter = new EMExceptionReporter(e.Exception);
+            new EMExceptionReporter(e.Exception);
             // Marking the exception handled keeps the application running after a UI-thread
             // exception is reported.
             e.Handled = true;
@@ -70,13 +70,13 @@ namespace PhotoLite
             Exception ex = e.ExceptionObject as Exception;
             if (ex != null)
             {
-                Ralbevel.Exceptions.EMExceptionReporter objEMExceptionReporter = new EMExceptionReporter(ex);
+                new EMExceptionReporter(ex);
             }
         }
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            EMExceptionReporter objEMExceptionReporter = new EMExceptionReporter(e.ExceptionObject as Exception);
+            new EMExceptionReporter(e.ExceptionObject as Exception);
         }
 
         private void Application_Startup(object sender, StartupEventArgs e)

@@ -142,9 +142,7 @@ namespace PhotoLite
 
             this.Title = this.g_sAppTitle;
 
-            string ver;
-            ver = AppHelper.Instance.GetRegistryString("", "InstallVersion", "unkown", new Microsoft.Win32.RegistryKey[] { Microsoft.Win32.Registry.LocalMachine, Microsoft.Win32.Registry.CurrentUser });
-            this.sAPPINSTALL_VERSION = ver;
+            this.sAPPINSTALL_VERSION = AppHelper.Instance.GetRegistryString("", "InstallVersion", "unkown", new Microsoft.Win32.RegistryKey[] { Microsoft.Win32.Registry.LocalMachine, Microsoft.Win32.Registry.CurrentUser });
         }
 
 
@@ -236,8 +234,6 @@ namespace PhotoLite
                 {
                     IntPtr windowHwnd = new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
 
-                    int ClickCount = e.ClickCount;
-
                     IntPtr mySysMenu = GetSystemMenu(windowHwnd, false);
 
                     // Restore is greyed while the window is normal and enabled otherwise, so the
@@ -292,8 +288,6 @@ namespace PhotoLite
                 else if (e.ChangedButton == MouseButton.Right)
                 {
                     IntPtr windowHwnd = new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
-
-                    int ClickCount = e.ClickCount;
 
                     IntPtr mySysMenu = GetSystemMenu(windowHwnd, false);
 
@@ -381,7 +375,7 @@ namespace PhotoLite
 
         private void mainMenu_Help_Click(object sender, RoutedEventArgs e)
         {
-            AppHelper.Instance.CallHelp((CultureInfo)null, "Help");
+            AppHelper.Instance.CallHelp(null, "Help");
         }
 
         private void mainMenu_About_Click(object sender, RoutedEventArgs e)
@@ -509,7 +503,7 @@ namespace PhotoLite
                     if (e.LeftButton == MouseButtonState.Pressed)
                         SendMessage(this.hwndSource.Handle, Window1.WM_SYSCOMMAND, new IntPtr(0xF001), IntPtr.Zero);
                 }
-                // RIGTHT
+                // RIGHT
                 else if (pointerLocation.X <= b.ActualWidth && pointerLocation.X >= b.ActualWidth - 5)
                 {
                     Mouse.OverrideCursor = Cursors.SizeWE;

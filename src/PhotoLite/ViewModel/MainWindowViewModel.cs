@@ -110,7 +110,7 @@ namespace PhotoLite.ViewModel
                     {
                         _imageProcessorModel = (HDX4ImageProcessorSettings)serializer.ReadObject(stream);
                     }
-                    catch(SerializationException exc)
+                    catch(SerializationException)
                     {
                         // A settings file that cannot be deserialized yields a freshly constructed
                         // settings object; the explicit defaults in the branch above are not
@@ -123,7 +123,7 @@ namespace PhotoLite.ViewModel
             // The IsOptimizationColorBalanceEnabled getter reads this backing field, not the
             // model, so the field must be seeded from the loaded or default settings before any
             // binding reads it.
-            _isOptimizationColorBalanceDisabled = _imageProcessorModel.IsOptimizationColorBalanceEnabled;
+            _isOptimizationColorBalanceEnabled = _imageProcessorModel.IsOptimizationColorBalanceEnabled;
             OnPropertyChanged(IsOptimizationColorBalanceEnabledPropertyName);
             OnPropertyChanged("IsOptimizationColorBalanceDisabled");
 
@@ -230,7 +230,7 @@ namespace PhotoLite.ViewModel
 
 		#region Relaying Command Properties
 
-        private bool _isOptimizationColorBalanceDisabled = false;
+        private bool _isOptimizationColorBalanceEnabled = false;
 
 		public RelayCommand loadImageCommand;
 
@@ -463,8 +463,6 @@ namespace PhotoLite.ViewModel
 
 		public void RotateImage(int rotationAngle)
 		{
-            var angle = this.currentPhotoFileListItem.Angle;
-
             WaitControlVisibility = Visibility.Visible;
             imageProcessorProxy.RotateImagesAsync(rotationAngle);
         }
@@ -536,7 +534,7 @@ namespace PhotoLite.ViewModel
             }
             catch(Exception exc)
             {
-                Ralbevel.Exceptions.EMExceptionReporter objEMExceptionReporter = new Ralbevel.Exceptions.EMExceptionReporter(exc);
+                new Ralbevel.Exceptions.EMExceptionReporter(exc);
             }
             finally
             {
@@ -749,20 +747,20 @@ namespace PhotoLite.ViewModel
 		{
 			get
 			{
-                return _isOptimizationColorBalanceDisabled;
+                return _isOptimizationColorBalanceEnabled;
 			}
 			set 
 	        {
                 if(value)
                 {
-                    _isOptimizationColorBalanceDisabled = true;
+                    _isOptimizationColorBalanceEnabled = true;
 
                     _imageProcessorModel.OptimizationNaturalColorBalanceLevel = 100;
                     _imageProcessorModel.IsOptimizationColorBalanceEnabled = true; 
                 }
                 else
                 {
-                    _isOptimizationColorBalanceDisabled = false;
+                    _isOptimizationColorBalanceEnabled = false;
 
                     _imageProcessorModel.OptimizationNaturalColorBalanceLevel = OptimizationNaturalColorBalanceLevel;
                     _imageProcessorModel.IsOptimizationColorBalanceEnabled = false;
