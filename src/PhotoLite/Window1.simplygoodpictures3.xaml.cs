@@ -9,17 +9,11 @@ using System.Windows.Shapes;
 
 namespace PhotoLite
 {
-    using System;
-    using System.ComponentModel;
     using System.Diagnostics;
-    using System.Globalization;
     using System.IO;
     using System.Reflection;
     using System.Runtime.InteropServices;
-    using System.Windows;
-    using System.Windows.Controls;
     using System.Windows.Interop;
-    using System.Windows.Media;
 
     using Ralbevel.ApplicationUtils;
     using Ralbevel.ApplicationAssembly;
